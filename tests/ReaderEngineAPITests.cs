@@ -1,4 +1,7 @@
 using System.IO;
+using System.Linq;
+using System.Reflection;
+using NativeDll;
 using Reader;
 using Xunit;
 
@@ -6,7 +9,8 @@ using Xunit;
 public class ReaderEngineAPITests
 {
     // The stand-in's error codes (stubs/ReaderDllMobile.c).
-    const int ERR_NO_MODULE = -1, ERR_TIMEOUT = -2, ERR_BUF_SMALL = -3, ERR_NO_SCAN = -4, ERR_FILE = -5;
+    const int ERR_NO_MODULE = -1, ERR_TIMEOUT = -2, ERR_BUF_SMALL = -3, ERR_NO_SCAN = -4, ERR_FILE = -5,
+              ERR_RW = -6;
 
     static void Init(string scans)
     {
@@ -86,5 +90,57 @@ public class ReaderEngineAPITests
         Assert.Equal(ERR_NO_MODULE, ReaderEngineAPI.GetErrorCode());
         Assert.Equal(0, ReaderEngineAPI.ResetReaderToDefault(ReaderEngineAPI.ID_MOD_RFID));
         Assert.Equal(ERR_NO_MODULE, ReaderEngineAPI.GetErrorCode());
+    }
+
+    [Fact]
+    public void WritesAndReadsBackTheSettingsOfEachClass()
+    {
+        int a = 4, b = 0, c = 0, d = 0, e = 0;
+        Assert.Equal(1, _engine2D_4507.Code93_2D_4507(ReaderEngineAPI.WRITE_PARAM, ref a, ref b, ref c));
+        Assert.Equal(1, _engine1D_SE955.Code93_1D_SE955(ReaderEngineAPI.WRITE_PARAM, ref b, ref a, ref c));
+        a = 9;
+        Assert.Equal(1, _engine2D_4507.Code93_2D_4507(ReaderEngineAPI.READ_PARAM, ref a, ref b, ref c));
+        Assert.Equal(4, a);
+        Assert.Equal(1, _engine1D_SE955.Code93_1D_SE955(ReaderEngineAPI.READ_PARAM, ref a, ref b, ref c));
+        Assert.Equal((0, 4), (a, b));
+
+        byte[] prefix = { 1, 2, 3 }, suffix = { 13 }, readPrefix = { 9, 9, 9, 9 }, readSuffix = new byte[2];
+        a = 1;
+        Assert.Equal(1, _other.DataOutputSettings(ReaderEngineAPI.WRITE_PARAM, ref a, ref b, ref c, ref d, ref e,
+                                                  prefix, prefix.Length, suffix, suffix.Length));
+        a = 0;
+        Assert.Equal(1, _other.DataOutputSettings(ReaderEngineAPI.READ_PARAM, ref a, ref b, ref c, ref d, ref e,
+                                                  readPrefix, readPrefix.Length, readSuffix, readSuffix.Length));
+        Assert.Equal(1, a);
+        Assert.Equal(new byte[] { 1, 2, 3, 0 }, readPrefix);
+        Assert.Equal(new byte[] { 13, 0 }, readSuffix);
+
+        Assert.Equal(1, ReaderEngineAPI.ResetReaderToDefault(ReaderEngineAPI.ID_MOD_2D_4507));
+        Assert.Equal(1, _engine2D_4507.Code93_2D_4507(ReaderEngineAPI.READ_PARAM, ref a, ref b, ref c));
+        Assert.Equal(0, a);
+    }
+
+    [Fact]
+    public void EverySettingsCallReads()
+    {
+        foreach (var type in new[] { typeof(_engine2D_4507), typeof(_engine1D_SE955), typeof(_other) })
+            foreach (var call in type.GetMethods(BindingFlags.Public | BindingFlags.Static))
+            {
+                var args = call.GetParameters()
+                    .Select(p => p.ParameterType == typeof(byte[]) ? (object)new byte[1] : 1).ToArray();
+                args[0] = ReaderEngineAPI.READ_PARAM;
+                Assert.Equal(1, call.Invoke(null, args));
+            }
+    }
+
+    [Fact]
+    public void AnRwThatIsNeitherReadNorWriteChangesNothing()
+    {
+        int enable = 1;
+        Assert.Equal(1, _engine2D_4507.Chinese2Of5_2D_4507(ReaderEngineAPI.WRITE_PARAM, ref enable));
+        enable = 0;
+        Assert.Equal(ERR_RW, _engine2D_4507.Chinese2Of5_2D_4507(0x71, ref enable));
+        Assert.Equal(1, _engine2D_4507.Chinese2Of5_2D_4507(ReaderEngineAPI.READ_PARAM, ref enable));
+        Assert.Equal(1, enable);
     }
 }
