@@ -61,6 +61,18 @@ public class ReaderEngineAPITests
     }
 
     [Fact]
+    public void TriggerKeyStatus()
+    {
+        Init("");
+        Assert.Equal(1, _ReaderEngineAPI.SetTriggerKey(0));
+        Assert.Equal(0, ReaderEngineAPI.GetTriggerKeyStatus());
+        Assert.Equal(0, ReaderEngineAPI.GetErrorCode());
+        Assert.Equal(1, _ReaderEngineAPI.SetTriggerKey(1));
+        Assert.Equal(1, ReaderEngineAPI.GetTriggerKeyStatus());
+        Assert.Equal(0, ReaderEngineAPI.GetErrorCode());
+    }
+
+    [Fact]
     public void BeepsAndPlaysASoundFile()
     {
         string sound = Path.GetTempFileName();

@@ -162,9 +162,8 @@ namespace Reader
 			b1 = (int)0;
 			
 			b1 = Native._ReaderEngineAPI.GetTriggerKeyStatus();
-			// Any non-negative status maps to 1, so the returned value does not carry the key
-			// state.
-			if (b1 >= (int)0) return (int)0x01;
+			// A non-negative value is the key's status itself (0 off, 1 on).
+			if (b1 >= (int)0) return b1;
 			else
 			{
 				errCode = b1;
