@@ -83,8 +83,9 @@ namespace NativeDll
         /// </summary>
         [DllImport(@"ReaderDllMobile.dll", CharSet = CharSet.Auto)]
         public static extern int ConvertByteToWideChar(byte[] inBuf, int inBufLen,
-                                                        [MarshalAs(UnmanagedType.LPWStr)]
-                                                        string outBuf, int outBufLen);
+                                                        [Out, MarshalAs(UnmanagedType.LPArray,
+                                                        ArraySubType = UnmanagedType.U2)]
+                                                        char[] outBuf, int outBufLen);
     }
 
     /// <summary>

@@ -15,6 +15,7 @@ namespace Reader
         /// from an earlier one.
         /// </summary>
         static int errCode = (int)0;
+        [ThreadStatic]
         static int b1 = (int)0;
 
         // macros
@@ -130,8 +131,7 @@ namespace Reader
 				{
 					tempBuf[i] = byteBuf[i];
 				}
-				ConvertByteToWideChar(tempBuf, ref buf);
-				return (int)0x01;
+				return ConvertByteToWideChar(tempBuf, ref buf);
 			}
 			else
 			{
@@ -229,8 +229,7 @@ namespace Reader
 				{
 					tempBuf[i] = byteBuf[i];
 				}
-				ConvertByteToWideChar(tempBuf, ref outBuf);
-				return (int)0x01;
+				return ConvertByteToWideChar(tempBuf, ref outBuf);
 			}
 			else
 			{
@@ -288,8 +287,7 @@ namespace Reader
 				{
 					tempBuf[i] = byteBuf[i];
 				}
-				ConvertByteToWideChar(tempBuf, ref buf);
-				return (int)0x01;
+				return ConvertByteToWideChar(tempBuf, ref buf);
 			}
 			else
 			{
@@ -326,15 +324,13 @@ namespace Reader
             // One char per input byte. The terminator byte added by callers is counted in this
             // size.
             char[] outBuf = new char[input.Length];
-            
-            string buf2 = new string(outBuf);
 
-            b1 = Native._ReaderEngineAPI.ConvertByteToWideChar(input, input.Length, buf2, buf2.Length);
+            b1 = Native._ReaderEngineAPI.ConvertByteToWideChar(input, input.Length, outBuf, outBuf.Length);
             if (b1 > (int)0)
             {
                 // The count is taken to include the terminator, so it is subtracted. For example,
                 // b1 = 6 yields 5 chars.
-                output = buf2.Substring(0, b1 - 1);
+                output = new string(outBuf, 0, b1 - 1);
                 return (int)0x01;
             }
             else
