@@ -16,7 +16,7 @@ namespace Reader
         /// </summary>
         static int errCode = (int)0;
         [ThreadStatic]
-        static int b1 = (int)0;
+        static int result = (int)0;
 
         // macros
         public const int ID_MOD_1D        	= 0x0001;  ///< Symbol 1D module (SE-955)
@@ -80,12 +80,12 @@ namespace Reader
 		public static int GetDllVer(ref string version)
 		{
 			errCode = (int)0;
-			b1 = (int)0;
+			result = (int)0;
 			Byte[] buf = new Byte[30];
 			
-			b1 = Native._ReaderEngineAPI.GetDllVer(buf, buf.Length);
+			result = Native._ReaderEngineAPI.GetDllVer(buf, buf.Length);
 			
-			if (b1 == 0x01)
+			if (result == 0x01)
 			{
 				// The whole 30-byte buffer is decoded, so the trailing zero bytes must be trimmed
 				// by getsubstring.
@@ -95,7 +95,7 @@ namespace Reader
 			}
 			else
 			{
-				errCode = b1;
+				errCode = result;
 				return (int)0;
 			}
 		}
@@ -103,12 +103,12 @@ namespace Reader
         public static int InitReader()
 		{
 			errCode = (int)0;
-			b1 = (int)0;
-			b1 = Native._ReaderEngineAPI.InitReaderForNet();
-			if (b1 == (int)0x0001)	return (int)1;
+			result = (int)0;
+			result = Native._ReaderEngineAPI.InitReaderForNet();
+			if (result == (int)0x0001)	return (int)1;
 			else
 			{
-				errCode = b1;
+				errCode = result;
 				return (int)0;
 			}
 		}
@@ -116,18 +116,18 @@ namespace Reader
 		public static int GetDecodeData(ref string buf, int bufSize)
 		{
 			errCode = (int)0;
-			b1 = (int)0;
+			result = (int)0;
 			int i = (int)0;
 			Byte[] byteBuf = new Byte[bufSize];
-			b1 = Native._ReaderEngineAPI.GetDecodeData(byteBuf, bufSize);
+			result = Native._ReaderEngineAPI.GetDecodeData(byteBuf, bufSize);
 			
-			if (b1 > (int)0)
+			if (result > (int)0)
 			{
 				// One byte longer than the data, and the last byte stays 0, so the conversion
-				// input is NUL-terminated. For example, b1 = 5 gives a 6-byte array with index 5
+				// input is NUL-terminated. For example, result = 5 gives a 6-byte array with index 5
 				// equal to 0.
-				Byte[] tempBuf = new Byte[b1 + 1];
-				for (i = (int)0; i < b1; i++)
+				Byte[] tempBuf = new Byte[result + 1];
+				for (i = (int)0; i < result; i++)
 				{
 					tempBuf[i] = byteBuf[i];
 				}
@@ -135,7 +135,7 @@ namespace Reader
 			}
 			else
 			{
-				errCode = b1;
+				errCode = result;
 				return (int)0x00;
 			}
 		}
@@ -143,15 +143,15 @@ namespace Reader
 		public static int GetReaderType()
 		{
 			errCode = (int)0;
-			b1 = (int)0;
+			result = (int)0;
 			
-			b1 = Native._ReaderEngineAPI.GetReaderType();
+			result = Native._ReaderEngineAPI.GetReaderType();
 			// A positive value is the reader type itself. A return of 0 means failure; check
 			// GetErrorCode.
-			if (b1 > (int)0) return b1;
+			if (result > (int)0) return result;
 			else
 			{
-				errCode = b1;
+				errCode = result;
 				return (int)0;
 			}
 		}
@@ -159,14 +159,14 @@ namespace Reader
 		public static int GetTriggerKeyStatus()
 		{
 			errCode = (int)0;
-			b1 = (int)0;
+			result = (int)0;
 			
-			b1 = Native._ReaderEngineAPI.GetTriggerKeyStatus();
+			result = Native._ReaderEngineAPI.GetTriggerKeyStatus();
 			// A non-negative value is the key's status itself (0 off, 1 on).
-			if (b1 >= (int)0) return b1;
+			if (result >= (int)0) return result;
 			else
 			{
-				errCode = b1;
+				errCode = result;
 				return (int)0x00;
 			}
 		}
@@ -174,13 +174,13 @@ namespace Reader
         public static int GetActiveDevice()
 		{
 			errCode = (int)0;
-			b1 = (int)0;
+			result = (int)0;
 			
-			b1 = Native._ReaderEngineAPI.GetActiveDevice();
-			if (b1 > (int)0) return b1;
+			result = Native._ReaderEngineAPI.GetActiveDevice();
+			if (result > (int)0) return result;
 			else
 			{
-				errCode = b1;
+				errCode = result;
 				return (int)0;
 			}
 		}
@@ -188,13 +188,13 @@ namespace Reader
 		public static int SetActiveDevice(int actDC)
 		{
 			errCode = (int)0;
-			b1 = (int)0;
+			result = (int)0;
 			
-			b1 = Native._ReaderEngineAPI.SetActiveDevice(actDC);
-			if (b1 == (int)0x0001) return (int)0x01;
+			result = Native._ReaderEngineAPI.SetActiveDevice(actDC);
+			if (result == (int)0x0001) return (int)0x01;
 			else
 			{
-				errCode = b1;
+				errCode = result;
 				return (int)0x00;
 			}
 		}
@@ -202,13 +202,13 @@ namespace Reader
 		public static int ResetReaderToDefault(int readerType)
 		{
 			errCode = (int)0;
-			b1 = (int)0;
+			result = (int)0;
 			
-			b1 = Native._ReaderEngineAPI.ResetReaderToDefault(readerType);
-			if (b1 == (int)0x0001) return (int)0x01;
+			result = Native._ReaderEngineAPI.ResetReaderToDefault(readerType);
+			if (result == (int)0x0001) return (int)0x01;
 			else
 			{
-				errCode = b1;
+				errCode = result;
 				return (int)0x00;
 			}
 		}
@@ -217,15 +217,15 @@ namespace Reader
                                             int timeout)
         {
 			errCode = (int)0;
-			b1 = (int)0;
+			result = (int)0;
 			int i = (int)0;
 			Byte[] byteBuf = new Byte[bufSize];
-			b1 = Native._ReaderEngineAPI.ReadBarcodeData(ref codeType, byteBuf, bufSize, timeout); 
+			result = Native._ReaderEngineAPI.ReadBarcodeData(ref codeType, byteBuf, bufSize, timeout); 
 			
-            if (b1 > (int)0)
+            if (result > (int)0)
 			{
-				Byte[] tempBuf = new Byte[b1 + 1];
-				for (i = (int)0; i < b1; i++)
+				Byte[] tempBuf = new Byte[result + 1];
+				for (i = (int)0; i < result; i++)
 				{
 					tempBuf[i] = byteBuf[i];
 				}
@@ -233,7 +233,7 @@ namespace Reader
 			}
 			else
 			{
-				errCode = b1;
+				errCode = result;
 				return (int)0x00;
 			}
         }
@@ -241,19 +241,19 @@ namespace Reader
         public static int Beeper(int mode, string path)
 		{
 			errCode = (int)0;
-			b1 = (int)0;
+			result = (int)0;
 			
 			// The path goes out as ASCII bytes. A null path throws ArgumentNullException from
 			// GetBytes before the native call.
-			b1 = Native._ReaderEngineAPI.Beeper(mode, System.Text.Encoding.ASCII.GetBytes(path));
+			result = Native._ReaderEngineAPI.Beeper(mode, System.Text.Encoding.ASCII.GetBytes(path));
 
-			if (b1 == (int)0x0001)
+			if (result == (int)0x0001)
 			{
 				return (int)0x01;
 			}
 			else
 			{
-				errCode = b1;
+				errCode = result;
 				return (int)0x00;
 			}
 		}
@@ -261,13 +261,13 @@ namespace Reader
 		public static int GetDecodeType()
 		{
 			errCode = (int)0;
-			b1 = (int)0;
+			result = (int)0;
 			
-			b1 = Native._ReaderEngineAPI.GetDecodeType();
-			if (b1 > (int)0) return b1;
+			result = Native._ReaderEngineAPI.GetDecodeType();
+			if (result > (int)0) return result;
 			else
 			{
-				errCode = b1;
+				errCode = result;
 				return (int)0;
 			}
 		}
@@ -275,15 +275,15 @@ namespace Reader
 		public static int GetOutputRecord(int target, ref string buf, int bufSize)
 		{
 			errCode = (int)0;
-			b1 = (int)0;
+			result = (int)0;
 			int i = (int)0;
 			Byte[] byteBuf = new Byte[bufSize];
-			b1 = Native._ReaderEngineAPI.GetOutputRecord(target, byteBuf, bufSize);
+			result = Native._ReaderEngineAPI.GetOutputRecord(target, byteBuf, bufSize);
 
-			if (b1 > (int)0)
+			if (result > (int)0)
 			{
-				Byte[] tempBuf = new Byte[b1 + 1];
-				for (i = (int)0; i < b1; i++)
+				Byte[] tempBuf = new Byte[result + 1];
+				for (i = (int)0; i < result; i++)
 				{
 					tempBuf[i] = byteBuf[i];
 				}
@@ -291,7 +291,7 @@ namespace Reader
 			}
 			else
 			{
-				errCode = b1;
+				errCode = result;
 				return (int)0x00;
 			}
 		}
@@ -299,12 +299,12 @@ namespace Reader
 		public static int GetDecoderVersion(int target, ref string buf)
 		{
 			errCode = (int)0;
-			b1 = (int)0;
+			result = (int)0;
 			// Version text is limited to 64 bytes, including its NUL.
 			Byte[] bufBytes = new Byte[64];
-			b1 = Native._ReaderEngineAPI.GetDecoderVersion(target, bufBytes, bufBytes.Length);
+			result = Native._ReaderEngineAPI.GetDecoderVersion(target, bufBytes, bufBytes.Length);
 			
-			if (b1 == 0x01)
+			if (result == 0x01)
 			{
 				buf = System.Text.Encoding.ASCII.GetString(bufBytes, 0, bufBytes.Length); 
 				getsubstring(ref buf);
@@ -312,7 +312,7 @@ namespace Reader
 			}
 			else
 			{
-				errCode = b1;
+				errCode = result;
 				return (int)0x00;
 			}
 		}
@@ -320,22 +320,22 @@ namespace Reader
         private static int ConvertByteToWideChar(byte[] input, ref string output)
         {
             errCode = (int)0;
-            b1 = (int)0;
+            result = (int)0;
             // One char per input byte. The terminator byte added by callers is counted in this
             // size.
             char[] outBuf = new char[input.Length];
 
-            b1 = Native._ReaderEngineAPI.ConvertByteToWideChar(input, input.Length, outBuf, outBuf.Length);
-            if (b1 > (int)0)
+            result = Native._ReaderEngineAPI.ConvertByteToWideChar(input, input.Length, outBuf, outBuf.Length);
+            if (result > (int)0)
             {
                 // The count is taken to include the terminator, so it is subtracted. For example,
-                // b1 = 6 yields 5 chars.
-                output = new string(outBuf, 0, b1 - 1);
+                // result = 6 yields 5 chars.
+                output = new string(outBuf, 0, result - 1);
                 return (int)0x01;
             }
             else
             {
-                errCode = b1;
+                errCode = result;
                 return (int)0x00;
             }
         }
